@@ -23,9 +23,10 @@ Console.WriteLine("end of input");
 
 public static class Arena
 {
-    static GameObject Make(string name, float x, float y, string tag = "Untagged", float width = 0, float height = 0, bool trigger = false)
+    static GameObject Make(string name, float x, float y, string tag = "Untagged", float width = 0, float height = 0, bool trigger = false, GameObject parent = null)
     {
         var g = new GameObject(name) { tag = tag };
+        g.transform.parent = parent?.transform;
         g.transform.position = new Vector3(x, y, 0);
         if (width > 0)
         {
@@ -33,14 +34,6 @@ public static class Arena
             box.size = new Vector2(width, height);
             box.isTrigger = trigger;
         }
-        return g;
-    }
-
-    static GameObject Child(GameObject parent, string name, float x, float y, string tag = "Untagged", float width = 0, float height = 0)
-    {
-        var g = Make(name, 0, 0, tag, width, height);
-        g.transform.parent = parent.transform;
-        g.transform.position = new Vector3(x, y, 0);
         return g;
     }
 
@@ -57,8 +50,8 @@ public static class Arena
             new AnimationClip("Mask_GetHit", 0.3f) };
         var p = g.AddComponent<PlayerController>();
         p.rend = g.AddComponent<SpriteRenderer>();
-        p.paintRend = Child(g, "Paint", 0, 0).AddComponent<SpriteRenderer>();
-        p.paintSpawn = Child(g, "PaintSpawn", 0.6f, 0.2f).transform;
+        p.paintRend = Make("Paint", 0, 0, parent: g).AddComponent<SpriteRenderer>();
+        p.paintSpawn = Make("PaintSpawn", 0.6f, 0.2f, parent: g).transform;
         (p.jPow, p.startMovPow, p.movAirPow, p.dragPow, p.dragAirPow) = (900, 48, 24, 6, 3);
         (p.bashPow, p.bashUpPow, p.bashLimit, p.pushPow, p.afterBashVel) = (600, 300, 4, 600, 2);
         (p.shootGap, p.parryTime, p.respawnTime, p.paintRevertTime, p.bashGap, p.stunTime) = (0.5f, 1, 2, 3, 1, 1);
@@ -74,7 +67,7 @@ public static class Arena
         ball.AddComponent<PaintBallScript>().moveSpeed = 12;
 
         var laser = Make("Laser", 0, 0);
-        var beam = Child(laser, "Beam", 0, 4, "Trap", 1, 8);
+        var beam = Make("Beam", 0, 4, "Trap", 1, 8, parent: laser);
         beam.AddComponent<SpriteRenderer>();
         var fire = beam.AddComponent<Animator>();
         fire.clips = new[] { new AnimationClip("Laser_Fire", 1, (0.3f, "Activate"), (1f, "Disperse")) };
@@ -87,7 +80,7 @@ public static class Arena
         var trap = pot.AddComponent<TrapSpawn>();
         trap.rend = pot.AddComponent<SpriteRenderer>();
         trap.rend.color = Color.clear;
-        trap.spawnP = Child(pot, "LaserSpawn", 0, 0.5f).transform;
+        trap.spawnP = Make("LaserSpawn", 0, 0.5f, parent: pot).transform;
         (trap.minShootGap, trap.maxShootGap) = (2.5f, 4);
 
         var camera = Make("Camera", 0, 2, "MainCamera");
