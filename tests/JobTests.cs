@@ -22,7 +22,7 @@ public class JobTests
     static string State(GameObject g) => g.GetComponent<Animator>().state;
     static Color Colour(GameObject g) => g.GetComponent<SpriteRenderer>().color;
     static GameObject Out<T>() where T : Component => Engine.objects.FirstOrDefault(g => g.GetComponent<T>());
-    AudioClip Sound(GameObject g) => g.GetComponent<AudioSource>().played;
+    static AudioClip Sound(GameObject g) => g.GetComponent<AudioSource>().played;
     void Start() => Run(60, KeyCode.Space);
 
     [Fact]
