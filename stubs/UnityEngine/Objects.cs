@@ -141,7 +141,7 @@ namespace UnityEngine
                 b.started = true;
                 b.Call("Start", null);
             }
-            Physics2D.Simulate(objects.ToList());
+            Physics2D.Simulate(objects);
             foreach (var b in scripts) b.Call("Update", null);
             foreach (var a in objects.Select(g => g.GetComponent<Animator>()).Where(a => a != null).ToList()) a.Advance();
             foreach (var g in dying.SelectMany(g => g.Tree()).ToList())
