@@ -17,7 +17,7 @@ public class PlayerController : MonoBehaviour
     public float jPow, startMovPow, movAirPow, dragPow, dragAirPow, bashPow, bashUpPow, bashLimit, pushPow, afterBashVel, shootGap, parryTime, respawnTime, paintRevertTime, bashGap;
     public float bashLPow, bashETime;
     public float stunTime;
-    private float jumpVelocity, normGravity, initialScale, deathTime, shootTime, movPow, bashTime, parryStart, stunStart, timeSincePaint;
+    private float jumpVelocity, normGravity, initialScale, deathTime, shootTime, movPow, bashTime, parryStart, stunStart, paintTime;
     private int facing = 1, parried;
     private bool playingAnimation, isDead, isGrounded;
     public bool isParrying, isBashing;
@@ -65,7 +65,7 @@ public class PlayerController : MonoBehaviour
     void Update()
     {
         if (!isDead) {
-            if (Time.time-timeSincePaint >= paintRevertTime) {
+            if (Time.time-paintTime >= paintRevertTime) {
                 rend.color = Color.white;
             }
             if (Time.time-stunStart > stunTime) {
@@ -212,7 +212,7 @@ public class PlayerController : MonoBehaviour
         }
     }
     public void Paint(Color col) {
-        timeSincePaint = Time.time;
+        paintTime = Time.time;
         paintRend.color = col;
         rend.color = col;
     }
