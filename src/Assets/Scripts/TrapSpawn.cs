@@ -41,7 +41,7 @@ public class TrapSpawn : MonoBehaviour
     }
     void Shoot() {
         GameObject shoot = Instantiate(manager.laser, spawnP.position, Quaternion.identity);
-        shoot.GetComponentInChildren<LaserScript>().Initializer(new Vector2(0,1), gameObject, col);
+        shoot.GetComponentInChildren<LaserScript>().Initializer(Vector2.up, gameObject, col);
         nextShoot = Time.time + minShootGap + (maxShootGap - minShootGap) * Random.value;
         didShoot = true;
     }
