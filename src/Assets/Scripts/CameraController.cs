@@ -43,9 +43,7 @@ public class CameraController : MonoBehaviour
         return pos;
     }
     public float FindZoom() {
-        float zoomVal = 0;
         float dist = Vector2.Distance(player1.transform.position, player2.transform.position);
-        zoomVal = dist / 2;
-        return zoomVal;
+        return dist / 2;
     }
 }
